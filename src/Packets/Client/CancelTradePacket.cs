@@ -1,0 +1,21 @@
+using ProtoBuf;
+using Worker.Packets.Server;
+using Worker.Rooms.Entities.Characters;
+
+namespace Worker.Packets.Client
+{
+    [ProtoContract]
+    public class CancelTradePacket : WorldClientPacket
+    {
+        public override void Handle(Character owner)
+        {
+            if(owner.currentTrade != null)
+            {
+                var other = ConnectionManager.Instance.room.characters[owner.currentTrade.otherId];
+                other.CancelTrade();
+                other.personalPacketsToSend.Add(new TradeCancelPacket());
+                owner.CancelTrade();
+            }
+        }
+    }
+}

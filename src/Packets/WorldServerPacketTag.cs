@@ -1,0 +1,37 @@
+namespace Worker.Packets
+{
+    public enum WorldServerPacketTag
+    {
+        SpawnEnemy,
+        SpawnPortal,
+        SpawnAlly,
+        Move,
+        EnemyShoot,
+        Hit,
+        LootDrop,
+        Xp,
+        Ability,
+        CharacterRegen,
+        HealHealth,
+        Inventory,
+        StatusEffect,
+        Animation,
+        ChatInfo,
+        TradeStart,
+        TradeReady,
+        TradeUpdate,
+        TradeCancel,
+        TradeAccept,
+        TradeFinish,
+        Teleport,
+        NodeInfo,
+        VaultInfo,
+        Currency,
+        AllyInfo,
+        AllyTalent,
+        Stats,
+        SkillPoints,
+        Destroy,
+        Death,
+    }
+}

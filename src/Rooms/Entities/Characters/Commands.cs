@@ -1,0 +1,10 @@
+namespace Worker.Rooms.Entities.Characters
+{
+    public enum Commands
+    {
+        Give,
+        Spawn,
+        Stats,
+        Ban
+    }
+}

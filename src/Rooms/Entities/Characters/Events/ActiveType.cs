@@ -1,0 +1,7 @@
+namespace Worker.Rooms.Entities.Characters.Events
+{
+    public enum ActiveType
+    {
+        ModStat
+    }
+}

@@ -1,0 +1,9 @@
+namespace Worker.Rooms.Entities.Characters.Inventory
+{
+    public enum ItemStorageType
+    {
+        Inventory,
+        Vault,   
+        Loot
+    }
+}

@@ -1,0 +1,10 @@
+namespace Worker.Rooms.Entities.Characters.Talents
+{
+    public enum TalentLeafType
+    {
+        Ability,
+        Augment,
+        Innage,
+        Modifier,
+    }
+}

@@ -1,0 +1,46 @@
+using Database.Data;
+using Worker.Rooms.Entities.Enemies.Behaviors.Goals;
+using Worker.Rooms.Entities.Enemies.Behaviors.Logic;
+using Worker.Rooms.Entities.Loots;
+
+namespace Worker.Rooms.Entities.Enemies.Behaviors.Realm {
+    public class SandHunterBehavior : EnemyBehavior {
+        /// <summary>
+        /// Regular enemy for type 14. This file's name is plural, but it holds this one class.
+        /// </summary>
+        public SandHunterBehavior(Enemy newEnemy) : base(newEnemy) {
+            loot.Add(new ItemLoot(3, 0.015f));
+            loot.Add(new ItemLoot(8, 0.015f));
+            loot.Add(new ItemLoot(13, 0.015f));
+            loot.Add(new ItemLoot(18, 0.015f));
+            loot.Add(new ItemLoot(23, 0.015f));
+            loot.Add(new ItemLoot(28, 0.015f));
+            loot.Add(new ItemLoot(33, 0.015f));
+            loot.Add(new ItemLoot(39, 0.015f));
+            loot.Add(new ItemLoot(45, 0.015f));
+            loot.Add(new ItemLoot(52, 0.015f));
+            loot.Add(new ItemLoot(59, 0.015f));
+            loot.Add(new ItemLoot(66, 0.015f));
+            // Item 70 drops at 1% and item 74 at 2%. The rest drop at 1.5%.
+            loot.Add(new ItemLoot(70, 0.01f));
+            loot.Add(new ItemLoot(74, 0.02f));
+            // There is a single goal at index 0.
+            goals.Add(new Goal(newEnemy));
+            SetGoal(0);
+        }
+
+        public SandHunterBehavior() {
+            // This constructor only registers the factory under type number 14.
+            GetBehavior.Add(14, owner => new SandHunterBehavior(owner));
+        }
+
+        public class Goal : EnemyGoal {
+            public Goal(Enemy newOwner) : base(newOwner) {
+                logic.Add(new ShootAtPlayer(0, 1, 10, 800, owner: owner));
+                // It wanders instead of following, unlike the other sand creatures, which follow
+                // the player.
+                logic.Add(new Wander(2, 0.14f, owner));
+            }
+        }
+    }
+}
