@@ -10,6 +10,7 @@ using System.Linq;
 using Worker.Rooms.Entities;
 using Worker.Rooms.Entities.Characters;
 using Worker.Rooms;
+using Worker.Rooms.Entities.Characters.Stats;
 
 namespace Worker
 {
@@ -87,7 +88,7 @@ namespace Worker
         private void ReadInput()
         {
             string input = "";
-            while ((input = Console.ReadLine()) != "exit")
+            while ((input = Console.ReadLine()) != "exit" && input != null)
             {
             }
         }
@@ -172,7 +173,7 @@ namespace Worker
                 c.connection.dbCharacter.inventory = c.inventory.items;
                 for(int i = 0; i < 8; i++)
                 {
-                    c.connection.dbCharacter.stats[i] = c.stats[i].BaseValue;
+                    c.connection.dbCharacter.stats[i] = ((BaseStat)c.stats[i]).BaseValue;
                 }
                 Console.WriteLine(c.connection.dbAccount.username + " has disconnected.");
                 Database.DatabaseContainer.Instance.SaveAccount(c.connection.dbAccount, c.connection.dbSkins, c.connection.dbVault);

@@ -59,7 +59,7 @@ namespace Worker.Rooms {
         /// </summary>
         public void LoadMap(ushort id) {
             var mapPath = Path.Combine(Path.GetDirectoryName(
-                Assembly.GetExecutingAssembly().Location), "Data\\Maps\\" + id + ".json");
+                Assembly.GetExecutingAssembly().Location), "Data", "Maps", id + ".json");
             
             mapData = JsonConvert.DeserializeObject<MapData>(File.ReadAllText(mapPath), ResourceContainer.Settings);
             

@@ -3,7 +3,6 @@ using System;
 using Humper.Base;
 
 using Resources.Models;
-using ManagerSystem.Clients;
 using Worker.Packets.Server;
 using Worker.Rooms.Entities.Enemies;
 using Worker.Rooms.Entities.Characters;

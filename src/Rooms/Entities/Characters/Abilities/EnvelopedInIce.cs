@@ -8,7 +8,8 @@ using Humper.Base;
 using Worker.Packets.Server;
 using Worker.Rooms.Entities.Projectiles;
 using Worker.Rooms.Entities.Enemies;
-using Worker.Rooms.Entities.Players;
+
+using BaseStat = Resources.Models.StatId;
 
 namespace Worker.Rooms.Entities.Characters.Abilities
 {

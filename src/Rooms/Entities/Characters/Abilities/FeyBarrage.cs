@@ -3,6 +3,8 @@ using Resources.Models;
 using System;
 using System.Collections.Generic;
 
+using BaseStat = Resources.Models.StatId;
+
 namespace Worker.Rooms.Entities.Characters.Abilities
 {
     /// <summary>

@@ -4,6 +4,8 @@ using Resources.Models;
 using System;
 using System.Linq;
 
+using BaseStat = Resources.Models.StatId;
+
 namespace Worker.Rooms.Entities.Characters.Abilities
 {
     /// <summary>

@@ -1,5 +1,7 @@
 using Resources.Models;
 
+using BaseStat = Resources.Models.StatId;
+
 namespace Worker.Rooms.Entities.Characters.Abilities
 {
     /// <summary>

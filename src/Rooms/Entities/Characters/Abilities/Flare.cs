@@ -4,6 +4,8 @@ using System;
 using System.Linq;
 using Worker.Rooms.Entities.Characters.Abilities;
 
+using BaseStat = Resources.Models.StatId;
+
 namespace Worker.Rooms.Entities.Characters.Abilities
 {
     /// <summary>

@@ -1,11 +1,13 @@
+using Humper.Base;
 using Humper;
 using Resources.Models;
 using System;
 using System.Linq;
 using Worker.Packets.Server;
 using Worker.Rooms.Entities.Enemies;
-using Worker.Rooms.Entities.Players;
 using static Worker.Rooms.Entities.Characters.Stats.BaseStat;
+
+using BaseStat = Resources.Models.StatId;
 
 namespace Worker.Rooms.Entities.Characters.Abilities
 {

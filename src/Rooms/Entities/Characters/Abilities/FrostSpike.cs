@@ -3,9 +3,10 @@ using Resources.Models;
 using System;
 using System.Linq;
 using Worker.Rooms.Entities.Enemies;
-using Worker.Rooms.Entities.Players;
 using Worker.Rooms.Entities.Projectiles;
 using static Worker.Rooms.Entities.Characters.Stats.BaseStat;
+
+using BaseStat = Resources.Models.StatId;
 
 namespace Worker.Rooms.Entities.Characters.Abilities
 {

@@ -3,6 +3,8 @@ using System;
 using System.Linq;
 using static Worker.Rooms.Entities.Characters.Stats.BaseStat;
 
+using BaseStat = Resources.Models.StatId;
+
 namespace Worker.Rooms.Entities.Characters.Abilities
 {
     /// <summary>

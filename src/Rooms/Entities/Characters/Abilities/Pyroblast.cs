@@ -5,8 +5,9 @@ using System;
 using System.Linq;
 using Worker.Packets.Server;
 using Worker.Rooms.Entities.Enemies;
-using Worker.Rooms.Entities.Players;
 using Worker.Rooms.Entities.Projectiles;
+
+using BaseStat = Resources.Models.StatId;
 
 namespace Worker.Rooms.Entities.Characters.Abilities
 {

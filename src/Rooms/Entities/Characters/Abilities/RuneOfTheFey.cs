@@ -6,6 +6,8 @@ using System.Text;
 using Worker.Packets.Server;
 using static Worker.Rooms.Entities.Characters.Stats.BaseStat;
 
+using BaseStat = Resources.Models.StatId;
+
 namespace Worker.Rooms.Entities.Characters.Abilities
 {
     /// <summary>

@@ -4,9 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Worker.Rooms.Entities.Enemies;
-using Worker.Rooms.Entities.Players;
 using Worker.Rooms.Entities.Projectiles;
 using static Worker.Rooms.Entities.Characters.Stats.BaseStat;
+
+using BaseStat = Resources.Models.StatId;
 
 namespace Worker.Rooms.Entities.Characters.Abilities
 {

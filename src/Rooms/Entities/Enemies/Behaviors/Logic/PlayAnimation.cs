@@ -11,7 +11,7 @@ namespace Worker.Rooms.Entities.Enemies.Behaviors.Logic
 
         private long cooldown;
 
-        public PlayAnimation(string newAnimationId, int newCooldown, int cooldownOffset, Enemy newOwner) : base(newOwner)
+        public PlayAnimation(string newAnimationId, int newCooldown, int cooldownOffset = 0, Enemy owner = null) : base(owner)
         {
             animationId = newAnimationId;
             cooldown = newCooldown;

@@ -17,19 +17,19 @@ namespace Worker.Rooms.Entities.Enemies.Behaviors.Logic
         private float space;
         private Vector2 posOffset;
 
-        public Shoot(int newIndex, float newAngle, int newNumber, float newSpace, int newCooldown, int newCooldownOffset, Vector2 newPosOffset, Enemy newOwner) : base(newOwner)
+        public Shoot(int newIndex, float newAngle = 0, int count = 1, float shootAngle = 0, int fixedAngle = 0, int newCooldownOffset = 0, Vector2 startOffset = default, Enemy owner = null) : base(owner)
         {
             // The first shot is delayed by cooldown plus offset, which lets several shooters be
             // staggered.
-            currentCooldown            = ConnectionManager.Instance.room.clock.Time + newCooldown + newCooldownOffset;
-            cooldown                   = newCooldown;
+            currentCooldown            = ConnectionManager.Instance.room.clock.Time + fixedAngle + newCooldownOffset;
+            cooldown                   = fixedAngle;
             cooldownOffset             = newCooldownOffset;
 
             index      = newIndex;
-            number     = newNumber;
+            number     = count;
             angle      = newAngle;
-            space      = newSpace;
-            posOffset  = newPosOffset;
+            space      = shootAngle;
+            posOffset  = startOffset;
         }
 
         public override void Behave(Character target)

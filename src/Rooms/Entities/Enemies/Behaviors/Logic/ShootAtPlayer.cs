@@ -16,7 +16,7 @@ namespace Worker.Rooms.Entities.Enemies.Behaviors.Logic
         private float space;
         private Vector2 posOffset;
 
-        public ShootAtPlayer(int newIndex, int newNumber, float newSpace, int newCooldown, int newCooldownOffset, Vector2 newPosOffset, Enemy newOwner) : base(newOwner)
+        public ShootAtPlayer(int newIndex, int newNumber, float newSpace, int newCooldown, int newCooldownOffset = 0, Vector2 newPosOffset = default, Enemy owner = null) : base(owner)
         {
             currentCooldown            = ConnectionManager.Instance.room.clock.Time + newCooldown + newCooldownOffset;
             cooldown                   = newCooldown;

@@ -1,5 +1,4 @@
 using Database;
-using Database.Data;
 using Worker.Rooms.Entities.Enemies.Behaviors.Goals;
 using Worker.Rooms.Entities.Enemies.Behaviors.Logic;
 using Worker.Rooms.Entities.Loots;

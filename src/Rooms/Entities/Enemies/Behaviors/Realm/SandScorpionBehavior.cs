@@ -1,4 +1,3 @@
-using Database.Data;
 using Worker.Rooms.Entities.Enemies.Behaviors.Goals;
 using Worker.Rooms.Entities.Enemies.Behaviors.Logic;
 using Worker.Rooms.Entities.Loots;
