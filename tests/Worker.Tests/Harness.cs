@@ -243,6 +243,20 @@ namespace Worker.Tests
         }
 
         /// <summary>
+        /// Waits for a room packet of that type, received before or from now on.
+        /// </summary>
+        public T WaitFor<T>(Func<T, bool> match, int timeout = 5000) where T : RoomServerPacket
+        {
+            T found = null;
+            TestWait(() =>
+            {
+                found = RoomPackets().OfType<T>().FirstOrDefault(match);
+                return found != null;
+            }, timeout);
+            return found;
+        }
+
+        /// <summary>
         /// Whether a room packet of that type came in the given time.
         /// </summary>
         public bool Gets<T>(Func<T, bool> match = null, int time = 1000) where T : RoomServerPacket

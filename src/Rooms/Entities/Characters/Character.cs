@@ -227,6 +227,7 @@ namespace Worker.Rooms.Entities.Characters
                 stats[17].AddModifier(new StatModifier((int)(healthRegen * dt), StatModifierType.FlatBonus));
                 stats[18].AddModifier(new StatModifier((int)(arcRegen * dt), StatModifierType.FlatBonus));
                 lastRegenTime = ConnectionManager.Instance.room.clock.Time;
+                ConnectionManager.Instance.room.AddPacketNearby(new CharacterRegenPacket(entityId, stats[17].Value, stats[18].Value, stats[8].Value), Position);
             }
         }
 
