@@ -101,7 +101,18 @@ namespace Worker.Tests
 
         public T ReadDb<T>(string name)
         {
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(File.ReadAllText(Path.Combine(db, name + ".json")));
+            // The worker may be writing the file just now.
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(File.ReadAllText(Path.Combine(db, name + ".json")));
+                }
+                catch (Exception) when (i < 20)
+                {
+                    Thread.Sleep(50);
+                }
+            }
         }
 
         public static void WaitFor(Func<bool> condition, int timeout = 5000)

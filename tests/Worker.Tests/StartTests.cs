@@ -100,10 +100,8 @@ namespace Worker.Tests
                     bram.Send(new ItemSwapPacket { slots = new[] { Slot(6), new ItemSwapPacket.ItemSwapSlot { type = ItemStorageType.Vault, entityId = 0, index = 3 } } });
                     bram.WaitFor<InventoryPacket>(p => p.slot == 6);
                 }
-                WorkerRun.WaitFor(() => run.Output.Contains("Bram has disconnected."));
-                DbVault vault = run.ReadDb<DbVault[]>("vaults").First(v => v.accountId == 3);
-                Assert.Equal(1, vault.chests[0][3].id);
-                Assert.Equal(0, run.ReadDb<DbCharacter[]>("characters").First(c => c.id == 4).inventory[6].id);
+                WorkerRun.WaitFor(() => run.ReadDb<DbCharacter[]>("characters").First(c => c.id == 4).inventory[6].id == 0);
+                Assert.Equal(1, run.ReadDb<DbVault[]>("vaults").First(v => v.accountId == 3).chests[0][3].id);
             }
         }
 
