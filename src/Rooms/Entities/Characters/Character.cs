@@ -518,6 +518,7 @@ namespace Worker.Rooms.Entities.Characters
             Character ch = ConnectionManager.Instance.room.characters.Values.Where(x => x.entityId == targetId).FirstOrDefault();
             if (ch != null)
             {
+                lastTpTime = ConnectionManager.Instance.room.clock.Time;
                 SetPosition(ch.hitbox.GetPosition(), clientTime, Humper.Responses.CollisionResponses.None);
                 AddStatusEffect(StatusEffectType.Invincible, "Invincible", new StatModifierData[0], false, clientTime + TRADE_TIMER);
                 ConnectionManager.Instance.room.AddPacket(new StatusEffectPacket(entityId, StatusEffectType.Invincible, "Invincible", new StatModifierData[0], false, ConnectionManager.Instance.room.clock.Time + TRADE_TIMER));
