@@ -30,7 +30,7 @@ namespace Worker.Tests
         public int port;
         private readonly StringBuilder output = new StringBuilder();
 
-        public WorkerRun(string args = "--mapId 1", bool answer = true)
+        public WorkerRun(string args = "--mapId 1", bool answer = true, Action<string> prepareDb = null)
         {
             db = Path.Combine(Path.GetTempPath(), "worker-db-" + Guid.NewGuid());
             Directory.CreateDirectory(db);
@@ -38,6 +38,7 @@ namespace Worker.Tests
             {
                 File.Copy(file, Path.Combine(db, Path.GetFileName(file)));
             }
+            prepareDb?.Invoke(db);
             master.Start(1821);
             ProcessStartInfo info = new ProcessStartInfo("dotnet", "Worker.dll " + args)
             {
@@ -144,6 +145,24 @@ namespace Worker.Tests
             process.WaitForExit();
             master.Stop();
             Directory.Delete(db, true);
+        }
+    }
+
+    /// <summary>
+    /// The game data and the registrations of Program.LoadData, in this process, once.
+    /// </summary>
+    public static class InProcess
+    {
+        private static readonly Lazy<bool> loaded = new Lazy<bool>(() =>
+        {
+            new Resources.ResourceContainer();
+            Program.LoadData();
+            return true;
+        });
+
+        public static void Load()
+        {
+            _ = loaded.Value;
         }
     }
 

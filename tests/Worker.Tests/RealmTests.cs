@@ -15,8 +15,7 @@ namespace Worker.Tests
         [Fact]
         public void TheRealmKeepsItsPopulationSpreadOverNodesAndBiomes()
         {
-            new ResourceContainer();
-            Program.LoadData();
+            InProcess.Load();
             ConnectionManager.Instance = (ConnectionManager)RuntimeHelpers.GetUninitializedObject(typeof(ConnectionManager));
             Realm realm = new Realm(2);
             Assert.Same(realm, ConnectionManager.Instance.room);
