@@ -97,5 +97,39 @@ namespace Worker.Tests
                 Assert.False(ayla.Gets<LootDropPacket>(p => true, 500));
             }
         }
+    
+        [Fact]
+        public void EveryBehaviourRunsNearAPlayer()
+        {
+            using (WorkerRun run = new WorkerRun())
+            using (TestClient admin = run.Join(1001))
+            {
+                // A lot of health keeps the admin alive among them.
+                admin.Send(new CommandPacket { command = (int)Commands.Stats, args = "0 100000" });
+                InProcess.Load();
+                int[] ids = Resources.ResourceContainer.Instance.enemies.Keys.Select(k => (int)k).ToArray();
+                admin.Send(ids.Select(id => (WorldClientPacket)new CommandPacket { command = (int)Commands.Spawn, args = id.ToString() }).ToArray());
+                WorkerRun.WaitFor(() => admin.RoomPackets().OfType<SpawnEnemyPacket>().Count() >= ids.Length);
+                System.Threading.Thread.Sleep(8000);
+                Assert.False(run.process.HasExited, run.Output);
+                Assert.DoesNotContain("Exception", run.Output);
+                RoomServerPacket[] packets = admin.RoomPackets().ToArray();
+                int[] enemies = packets.OfType<SpawnEnemyPacket>().Select(p => p.entityId).ToArray();
+                Assert.Contains(packets.OfType<MovePacket>(), p => enemies.Contains(p.entityId));
+                Assert.True(packets.OfType<EnemyShootPacket>().Select(p => p.shooterId).Distinct().Count() > 20);
+                // The hill giant's goals switch on time: after 7 s it fires rings of five.
+                int giant = packets.OfType<SpawnEnemyPacket>().First(p => p.enemyId == 30).entityId;
+                Assert.Contains(packets.OfType<EnemyShootPacket>(), p => p.shooterId == giant && p.ids.Length == 5);
+
+                // The mechazoid's switch on health: below 70 % it starts its attack animation.
+                int mechazoid = packets.OfType<SpawnEnemyPacket>().First(p => p.enemyId == 44).entityId;
+                Assert.DoesNotContain(packets.OfType<AnimationPacket>(), p => p.entityId == mechazoid);
+                admin.Send(new CommandPacket { command = (int)Commands.Stats, args = "2 200" });
+                long time = admin.info.currentTime + 20000;
+                admin.Use(1, Vector2.Zero, new Vector2(10, 5.5f), time);
+                admin.Send(new EnemyHitPacket { projectileId = 0, enemyId = mechazoid, clientTime = time, enemyServerTime = time });
+                admin.WaitFor<AnimationPacket>(p => p.entityId == mechazoid && p.animationId == "attack");
+            }
+        }
     }
 }
