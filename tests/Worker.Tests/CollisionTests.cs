@@ -1,0 +1,93 @@
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Database.Models;
+using Humper.Base;
+using Newtonsoft.Json;
+using Resources.Models;
+using Worker.Rooms;
+using Worker.Rooms.Entities.Characters;
+using Worker.Rooms.Entities.Characters.Abilities;
+using Worker.Rooms.Entities.Enemies;
+using Worker.Rooms.Entities.Enemies.Behaviors.Realm;
+using Worker.Rooms.Entities.Projectiles;
+using Xunit;
+
+namespace Worker.Tests
+{
+    /// <summary>
+    /// Sweeps and area queries of the collision world, in process on map 1 (walls: the border and
+    /// the column x = 15, y = 5 to 14). Characters are built but not added to the room, so the
+    /// room's tick leaves them alone.
+    /// </summary>
+    public class CollisionTests
+    {
+        private readonly Room room;
+
+        public CollisionTests()
+        {
+            InProcess.Load();
+            ConnectionManager.Instance = (ConnectionManager)RuntimeHelpers.GetUninitializedObject(typeof(ConnectionManager));
+            room = new Room(1);
+            room.clock.paused = true;
+            ConnectionManager.Instance.room = room;
+        }
+
+        private static Character NewCharacter(int id, Vector2 position)
+        {
+            string db = Path.Combine(WorkerRun.RepoRoot(), "stubs", "db");
+            DbCharacter character = JsonConvert.DeserializeObject<DbCharacter[]>(File.ReadAllText(Path.Combine(db, "characters.json"))).First(c => c.id == id);
+            DbAccount account = JsonConvert.DeserializeObject<DbAccount[]>(File.ReadAllText(Path.Combine(db, "accounts.json"))).First(a => a.id == character.accountId);
+            return new Character(new CharacterConnection(account, character, new DbVault(account.id), null, id), position);
+        }
+
+        private Enemy NewEnemy(Vector2 position)
+        {
+            return room.enemies[room.AddEnemy(2, position)];
+        }
+
+        private static EnemyProjectile Fire(Enemy enemy)
+        {
+            ProjectileData data = new ProjectileData { speed = 10, lifetime = 2000, damage = new Damage { min = 1, max = 1 } };
+            EnemyProjectile projectile = new EnemyProjectile(data, enemy.Position, 0, enemy);
+            projectile.HandleMovement();
+            return projectile;
+        }
+
+        [Fact]
+        public void AnEnemyShotStopsAtAWallOrAtAPlayerOnItsPath()
+        {
+            Enemy enemy = NewEnemy(new Vector2(10.5f, 8.5f));
+            // The shot's box is 10 wide: it starts inside the wall column, and stops where its
+            // front meets the border (x = 28.5).
+            Assert.Equal(23.5f, Fire(enemy).Position.X, 3);
+
+            NewCharacter(2, new Vector2(20.5f, 8.5f));
+            Assert.Equal(15f, Fire(enemy).Position.X, 3);
+        }
+
+        [Fact]
+        public void AnEnemyFindsTheNearestPlayerWithinItsRange()
+        {
+            Enemy enemy = NewEnemy(new Vector2(5.5f, 10.5f));
+            Character far = NewCharacter(2, new Vector2(11.5f, 10.5f));
+            Character near = NewCharacter(4, new Vector2(5.5f, 13.5f));
+            WolfBehavior behavior = new WolfBehavior(enemy);
+            Assert.Same(near, behavior.FindNearestCharacter(25));
+            Assert.Null(behavior.FindNearestCharacter(2));
+        }
+
+        [Fact]
+        public void FrostNovaSlowsTheEnemiesInsideItsCircleOnly()
+        {
+            Character wizard = NewCharacter(4, new Vector2(5.5f, 10.5f));
+            Enemy inside = NewEnemy(new Vector2(7.5f, 11.5f));
+            Enemy outside = NewEnemy(new Vector2(9.5f, 10.5f));
+            Assert.IsType<FrostNova>(wizard.abilities[FrostNova.ID]);
+            wizard.abilities[FrostNova.ID].Use(Vector2.Zero, Vector2.Zero, room.clock.Time);
+            Assert.True(inside.HasStatusEffect(StatusEffectType.SLOW));
+            Assert.Equal(80, inside.stats[4].Value);
+            Assert.False(outside.HasStatusEffect(StatusEffectType.SLOW));
+        }
+    }
+}
