@@ -16,15 +16,15 @@ using Xunit;
 namespace Worker.Tests
 {
     /// <summary>
-    /// Sweeps and area queries of the collision world, in process on map 1 (walls: the border and
-    /// the column x = 15, y = 5 to 14). Characters are built but not added to the room, so the
-    /// room's tick leaves them alone.
+    /// Rules of the room's entities, in process on map 1 (walls: the border and the column x = 15,
+    /// y = 5 to 14), its clock paused. Characters are built but not added to the room, so its tick
+    /// leaves them alone.
     /// </summary>
-    public class CollisionTests
+    public class RoomTests
     {
         private readonly Room room;
 
-        public CollisionTests()
+        public RoomTests()
         {
             InProcess.Load();
             ConnectionManager.Instance = (ConnectionManager)RuntimeHelpers.GetUninitializedObject(typeof(ConnectionManager));
@@ -33,10 +33,14 @@ namespace Worker.Tests
             ConnectionManager.Instance.room = room;
         }
 
-        private static Character NewCharacter(int id, Vector2 position)
+        private static Character NewCharacter(int id, Vector2 position, string talent = null)
         {
             string db = Path.Combine(WorkerRun.RepoRoot(), "stubs", "db");
             DbCharacter character = JsonConvert.DeserializeObject<DbCharacter[]>(File.ReadAllText(Path.Combine(db, "characters.json"))).First(c => c.id == id);
+            if (talent != null)
+            {
+                character.talentTree[talent] = 1;
+            }
             DbAccount account = JsonConvert.DeserializeObject<DbAccount[]>(File.ReadAllText(Path.Combine(db, "accounts.json"))).First(a => a.id == character.accountId);
             return new Character(new CharacterConnection(account, character, new DbVault(account.id), null, id), position);
         }
@@ -88,6 +92,35 @@ namespace Worker.Tests
             Assert.True(inside.HasStatusEffect(StatusEffectType.SLOW));
             Assert.Equal(80, inside.stats[4].Value);
             Assert.False(outside.HasStatusEffect(StatusEffectType.SLOW));
+        }
+    
+        [Fact]
+        public void TheFreezeAugmentMakesFrostNovaStopEnemies()
+        {
+            // Leaf 5 of the wizard's tree.
+            Character wizard = NewCharacter(4, new Vector2(5.5f, 10.5f), "5");
+            Enemy inside = NewEnemy(new Vector2(7.5f, 11.5f));
+            wizard.abilities[FrostNova.ID].Use(Vector2.Zero, Vector2.Zero, room.clock.Time);
+            Assert.True(inside.HasStatusEffect(StatusEffectType.FREEZE));
+            Assert.Equal(0, inside.stats[4].Value);
+        }
+
+        [Fact]
+        public void StatusEffectsEndOnTheirClocks()
+        {
+            // Spawn invincibility lasts 3 s of the character's client time.
+            Character character = NewCharacter(2, new Vector2(5.5f, 10.5f));
+            Assert.True(character.HasStatusEffect(StatusEffectType.Invincible));
+            character.lastClientTime = room.clock.Time + 3001;
+            character.TickStatusEffects();
+            Assert.False(character.HasStatusEffect(StatusEffectType.Invincible));
+
+            // An enemy's effects end on the room's clock.
+            Enemy enemy = NewEnemy(new Vector2(7.5f, 11.5f));
+            enemy.AddStatusEffect(StatusEffectType.Slowed, "Slowed", new[] { new StatModifierData(4, -0.5f, StatModifierType.Multiplicative) }, false, room.clock.Time - 1);
+            Assert.Equal(50, enemy.stats[4].Value);
+            enemy.TickStatusEffects();
+            Assert.Equal(100, enemy.stats[4].Value);
         }
     }
 }
