@@ -2,7 +2,6 @@
 // over TCP. Receive threads queue messages; GetNextMessage takes them on the caller's thread.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;

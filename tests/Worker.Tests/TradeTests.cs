@@ -48,6 +48,37 @@ namespace Worker.Tests
         }
 
         [Fact]
+        public void ATradeThatDoesNotFitIsCancelled()
+        {
+            using (WorkerRun run = new WorkerRun(prepareDb: FillBramsBackpack))
+            using (TestClient ayla = run.Join(1002))
+            using (TestClient bram = run.Join(1003))
+            {
+                StartTrade(ayla, bram);
+                ayla.Send(new UpdateTradePacket { slot = 0 }, new AcceptTradePacket());
+                bram.WaitFor<TradeAcceptPacket>(p => true);
+                bram.Send(new AcceptTradePacket());
+                foreach (TestClient client in new[] { ayla, bram })
+                {
+                    client.WaitFor<ChatInfoPacket>(p => p.message == "Your inventories are too full, the trade has been cancelled");
+                }
+                bram.WaitFor<TradeCancelPacket>(p => true);
+                Assert.DoesNotContain(bram.RoomPackets().OfType<TradeFinishPacket>(), p => true);
+            }
+        }
+
+        private static void FillBramsBackpack(string db)
+        {
+            string path = System.IO.Path.Combine(db, "characters.json");
+            Database.Models.DbCharacter[] chars = Newtonsoft.Json.JsonConvert.DeserializeObject<Database.Models.DbCharacter[]>(System.IO.File.ReadAllText(path));
+            foreach (Database.Models.DbItem item in chars.First(c => c.id == 4).inventory.Skip(6))
+            {
+                item.id = 2;
+            }
+            System.IO.File.WriteAllText(path, Newtonsoft.Json.JsonConvert.SerializeObject(chars));
+        }
+
+        [Fact]
         public void CancellingOrLeavingEndsTheTrade()
         {
             using (WorkerRun run = new WorkerRun())
