@@ -115,6 +115,8 @@ namespace Telepathy
         public void Start(int port)
         {
             listener = new TcpListener(IPAddress.Any, port);
+            // A port left in TIME_WAIT by earlier connections can be listened on again.
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
             Active = true;
             new Thread(AcceptLoop) { IsBackground = true }.Start();
