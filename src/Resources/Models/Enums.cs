@@ -1,5 +1,3 @@
-using ProtoBuf;
-
 namespace Resources.Models
 {
     /// <summary>
@@ -102,8 +100,6 @@ namespace Resources.Models
     /// </summary>
     public enum StatId
     {
-        BaseHealth = 0,
-        BaseMana = 1,
         Attack = 2,
         Damage = Attack,
         Strength = Attack,
@@ -117,17 +113,12 @@ namespace Resources.Models
         AttackSpeed = Dexterity,
         HealthRegen = 6,
         ManaRegen = 7,
-        MaxHealth = 8,
-        MaxMana = 9,
         Armor = 10,
         Defense = Armor,
         Resilience = Armor,
         SpellDamageReduction = Armor,
         BlockChance = 11,
-        BlockValue = 12,
         Dodge = 13,
-        CritChance = 14,
-        CritDamage = 15,
         CooldownReduction = 16,
         Health = 17,
         MP = 18,
