@@ -56,13 +56,7 @@ namespace Worker.Tests
                 admin.WaitFor<DeathPacket>(p => true);
                 WorkerRun.WaitFor(() => run.ReadDb<DbCharacter[]>("characters").First(c => c.id == 1).dead);
                 // The admin's only character is dead: joining again finds none.
-                using (TestClient again = new TestClient(run.port))
-                {
-                    again.Send(new Worker.Packets.JoinRoomPacket { sessionId = 1001, charIndex = 0 });
-                    System.Threading.Thread.Sleep(1000);
-                    again.RoomPackets();
-                    Assert.Empty(again.received);
-                }
+                run.JoinGetsNothing(1001, 0);
             }
         }
 

@@ -100,6 +100,20 @@ namespace Worker.Tests
             return client;
         }
 
+        /// <summary>
+        /// A join that gets no answer at all, as when the character index is past the list.
+        /// </summary>
+        public void JoinGetsNothing(int session, int charIndex)
+        {
+            using (TestClient client = new TestClient(port))
+            {
+                client.Send(new JoinRoomPacket { sessionId = session, charIndex = charIndex });
+                Thread.Sleep(1000);
+                client.RoomPackets();
+                Assert.Empty(client.received);
+            }
+        }
+
         public T ReadDb<T>(string name)
         {
             // The worker may be writing the file just now.

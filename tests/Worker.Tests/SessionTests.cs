@@ -51,13 +51,7 @@ namespace Worker.Tests
                 {
                     Assert.Equal(0, banned.info.mapId);
                 }
-                using (TestClient client = new TestClient(run.port))
-                {
-                    client.Send(new JoinRoomPacket { sessionId = 1002, charIndex = 2 });
-                    System.Threading.Thread.Sleep(1000);
-                    client.RoomPackets();
-                    Assert.Empty(client.received);
-                }
+                run.JoinGetsNothing(1002, 2);
             }
         }
 
