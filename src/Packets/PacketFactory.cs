@@ -149,7 +149,7 @@ namespace Worker.Packets
         public void HandleChatMessagePacket(ChatMessagePacket packet)
         {
             // Messages must be 1 to 249 characters; anything else is dropped silently.
-            if (packet.message.Length > 0 && packet.message.Length < 250) {
+            if (packet.message?.Length > 0 && packet.message.Length < 250) {
                 // The sender receives its own message too.
                 foreach (Character c in ConnectionManager.Instance.room.characters.Values)
                     ConnectionManager.Instance.SendPacketToPlayer(c.connection.connectionId, packet);

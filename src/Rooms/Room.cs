@@ -26,8 +26,8 @@ namespace Worker.Rooms
         public override Character AddCharacter(CharacterConnection connection)
         {
             Random rand = new Random();
-            // The upper bound is exclusive, so the last spawn point is never chosen.
-            int randIndex = rand.Next(0, mapData.playerSpawns.Length - 1);
+            // The upper bound is exclusive: any spawn point may be chosen.
+            int randIndex = rand.Next(0, mapData.playerSpawns.Length);
             Vector2 pos = Utility.MapUtils.GetPos(mapData.playerSpawns[randIndex], mapData.width);
             Character newCharacter = new Character(connection, new Vector2(pos.X + 0.5f, pos.Y + 0.5f));
             

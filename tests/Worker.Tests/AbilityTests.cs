@@ -48,6 +48,9 @@ namespace Worker.Tests
                 c.stats[1] = 1000;
             }
             File.WriteAllText(path, JsonConvert.SerializeObject(chars));
+            // Rank 7 lets each player spawn the enemies at its own spawn point.
+            string accounts = Path.Combine(db, "accounts.json");
+            File.WriteAllText(accounts, JsonConvert.SerializeObject(JsonConvert.DeserializeObject<DbAccount[]>(File.ReadAllText(accounts)).Select(a => { a.rank = 7; return a; })));
         }
 
         /// <summary>
@@ -64,13 +67,12 @@ namespace Worker.Tests
         public void EveryAbilityOfTheClassIsUsedThroughItsTalentTree(int session, ushort classType, int[] left)
         {
             using (WorkerRun run = new WorkerRun(prepareDb: Rich))
-            using (TestClient admin = run.Join(1001))
-            using (TestClient player = session == 1001 ? admin : run.Join(session))
+            using (TestClient player = run.Join(session))
             {
                 Assert.Equal(classType, player.info.classType);
                 for (int i = 0; i < 3; i++)
                 {
-                    admin.Send(new CommandPacket { command = (int)Commands.Spawn, args = "1" });
+                    player.Send(new CommandPacket { command = (int)Commands.Spawn, args = "1" });
                 }
                 WorkerRun.WaitFor(() => player.RoomPackets().OfType<SpawnEnemyPacket>().Count() == 3);
                 Dictionary<int, int> tree = FullTree(classType, left);

@@ -79,6 +79,10 @@ namespace Worker.Tests
             WolfBehavior behavior = new WolfBehavior(enemy);
             Assert.Same(near, behavior.FindNearestCharacter(25));
             Assert.Null(behavior.FindNearestCharacter(2));
+
+            // A character in stealth is passed over.
+            near.AddStatusEffect(StatusEffectType.STEALTH, "Stealth", new StatModifierData[0], false, long.MaxValue);
+            Assert.Same(far, behavior.FindNearestCharacter(25));
         }
 
         [Fact]
@@ -103,6 +107,87 @@ namespace Worker.Tests
             wizard.abilities[FrostNova.ID].Use(Vector2.Zero, Vector2.Zero, room.clock.Time);
             Assert.True(inside.HasStatusEffect(StatusEffectType.FREEZE));
             Assert.Equal(0, inside.stats[4].Value);
+        }
+
+        [Fact]
+        public void EruptionOfIceHitsSlowedEnemiesHarder()
+        {
+            // Leaf 6 of the wizard's tree.
+            Character wizard = NewCharacter(4, new Vector2(5.5f, 10.5f), "6");
+            Enemy slowed = NewEnemy(new Vector2(7.5f, 11.5f));
+            Enemy plain = NewEnemy(new Vector2(7.5f, 9.5f));
+            slowed.AddStatusEffect(StatusEffectType.Slowed, "Slowed", new[] { new StatModifierData(4, -0.5f, StatModifierType.Multiplicative) }, false, long.MaxValue);
+            int health = plain.stats[17].Value;
+            wizard.abilities[FrostNova.ID].Use(Vector2.Zero, Vector2.Zero, room.clock.Time);
+            Assert.Equal(health - 150, slowed.stats[17].Value);
+            Assert.Equal(health - 100, plain.stats[17].Value);
+        }
+
+        [Fact]
+        public void FlameNovaBurnsTheEnemyItHits()
+        {
+            // Leaf 38 of the wizard's tree.
+            Character wizard = NewCharacter(4, new Vector2(5.5f, 10.5f), "38");
+            Enemy enemy = NewEnemy(new Vector2(6.5f, 10.5f));
+            wizard.abilities[FlameNova.ID].Use(Vector2.Zero, enemy.Position, room.clock.Time);
+            wizard.lastClientTime = room.clock.Time;
+            wizard.projectiles.Values.First().OnHit(enemy.entityId, room.clock.Time, room.clock.Time);
+            Assert.True(enemy.HasStatusEffect(StatusEffectType.BURNED));
+        }
+
+        [Fact]
+        public void FlareSpawnsItsShotsEvenlyAroundTheCursor()
+        {
+            // Leaf 41 of the wizard's tree: twelve shots, 30 degrees apart, 8 from the cursor.
+            Character wizard = NewCharacter(4, new Vector2(5.5f, 10.5f), "41");
+            Vector2 mouse = new Vector2(10.5f, 10.5f);
+            wizard.abilities[Flare.ID].Use(Vector2.Zero, mouse, room.clock.Time);
+            Assert.Equal(12, wizard.projectiles.Count);
+            Assert.Contains(wizard.projectiles.Values, p => Vector2.Distance(p.startPos, mouse + new Vector2(0, 8)) < 0.01f);
+            Assert.Contains(wizard.projectiles.Values, p => Vector2.Distance(p.startPos, mouse + new Vector2(-8, 0)) < 0.01f);
+        }
+
+        [Fact]
+        public void FeyBarrageStartsItsBonusAgainOnEveryCast()
+        {
+            // Leaf 32 of the wizard's tree. The follow-up casts of a chain come from its pending
+            // entries; after the twelfth missile a new cast starts a new chain.
+            Character wizard = NewCharacter(4, new Vector2(5.5f, 10.5f), "32");
+            for (int i = 0; i < 13; i++)
+            {
+                wizard.abilities[FeyBarrage.ID].Use(Vector2.Zero, new Vector2(10.5f, 10.5f), room.clock.Time + 250 * i);
+            }
+            CharacterProjectile[] missiles = wizard.projectiles.Values.ToArray();
+            Assert.True(missiles[1].damage > missiles[0].damage);
+            Assert.Equal(missiles[0].damage, missiles[12].damage);
+        }
+
+        [Fact]
+        public void GuardiansShoutArmorsAlliesWithinFiveUnitsOnTheRoomClock()
+        {
+            // Leaf 8 of the warrior's tree; the caster's clock runs 10 s ahead of the room's.
+            Character warrior = NewCharacter(1, new Vector2(5.5f, 10.5f), "8");
+            Character ally = NewCharacter(2, new Vector2(9.5f, 10.5f));
+            warrior.abilities[GuardiansShout.ID].Use(Vector2.Zero, Vector2.Zero, room.clock.Time + 10000);
+            Assert.True(ally.HasStatusEffect(StatusEffectType.Armored));
+            ally.lastClientTime = room.clock.Time + 3001;
+            ally.TickStatusEffects();
+            Assert.False(ally.HasStatusEffect(StatusEffectType.Armored));
+        }
+
+        [Fact]
+        public void MarkedShotNeedsItsOwnLeafAndShootsMarkedEnemiesWithinEightUnits()
+        {
+            // Leaves 26 Hunter's Mark, 29 Marked Shot and 30 its augment, sent augment first.
+            Character archer = NewCharacter(2, new Vector2(5.5f, 10.5f));
+            archer.connection.dbCharacter.skillPoints = 11;
+            Assert.True(archer.SetAbilities(new System.Collections.Generic.Dictionary<int, int> { { 30, 1 }, { 29, 1 }, { 26, 1 } }));
+            Assert.Contains(0, archer.abilities[MarkedShot.ID].augments);
+
+            Enemy enemy = NewEnemy(new Vector2(12.5f, 10.5f));
+            enemy.AddStatusEffect(StatusEffectType.Marked, "Marked", new StatModifierData[0], false, long.MaxValue);
+            archer.abilities[MarkedShot.ID].Use(Vector2.Zero, Vector2.Zero, room.clock.Time);
+            Assert.Single(archer.projectiles);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Humper.Base;
 using Worker.Packets;
@@ -25,7 +26,8 @@ namespace Worker.Tests
                 Assert.Equal(new[] { 16, 25, 14, 10, 30, 20, 3, 8 }, info.stats);
                 Assert.Equal(11, info.inventory[0].id);
                 Assert.Equal(1, info.level);
-                Assert.Equal(new Vector2(5.5f, 5.5f), info.position);
+                // Map 1's spawn points are tiles 155 and 305.
+                Assert.Contains(info.position, new[] { new Vector2(5.5f, 5.5f), new Vector2(5.5f, 10.5f) });
                 Assert.True(info.entityId > 0);
 
                 using (TestClient bram = run.Join(1003))
@@ -74,6 +76,7 @@ namespace Worker.Tests
             using (TestClient ayla = run.Join(1002))
             using (TestClient bram = run.Join(1003))
             {
+                ayla.Send(new ChatMessagePacket { entityId = 999 });
                 ayla.Send(new ChatMessagePacket { entityId = 999, message = "" });
                 ayla.Send(new ChatMessagePacket { entityId = 999, message = new string('a', 250) });
                 ayla.Send(new ChatMessagePacket { entityId = 999, message = "hello" });
@@ -84,6 +87,32 @@ namespace Worker.Tests
                     Assert.Equal(ayla.info.entityId, chat.entityId);
                 }
             }
+        }
+
+        [Fact]
+        public void AFaultyBatchIsDroppedAndTheNextOnesAreHandled()
+        {
+            using (WorkerRun run = new WorkerRun())
+            using (TestClient ayla = run.Join(1002))
+            {
+                // Inputs without entries, and more abilities than inputs.
+                Tuple<Vector2, Vector2>[] one = { Tuple.Create(Vector2.Zero, Vector2.Zero) };
+                ayla.Send(new InputPacket(), new RequestTradePacket { username = "Nobody" });
+                ayla.Send(new InputPacket { inputs = one, abilities = new[] { Tuple.Create(0, 1L), Tuple.Create(0, 2L) } }, new RequestTradePacket { username = "Nobody" });
+                WorkerRun.WaitFor(() => NotFound(ayla) == 2);
+                Assert.DoesNotContain("Exception", run.Output);
+
+                // A command that throws drops only its own batch.
+                ayla.Send(new CommandPacket { command = (int)Commands.Give, args = "x" });
+                WorkerRun.WaitFor(() => run.Output.Contains("FormatException"));
+                ayla.Send(new RequestTradePacket { username = "Nobody" });
+                WorkerRun.WaitFor(() => NotFound(ayla) == 3);
+            }
+        }
+
+        private static int NotFound(TestClient client)
+        {
+            return client.RoomPackets().OfType<ChatInfoPacket>().Count(p => p.message == "Player not found.");
         }
 
         [Fact]

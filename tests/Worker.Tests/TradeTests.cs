@@ -63,7 +63,16 @@ namespace Worker.Tests
                     client.WaitFor<ChatInfoPacket>(p => p.message == "Your inventories are too full, the trade has been cancelled");
                 }
                 bram.WaitFor<TradeCancelPacket>(p => true);
+                ayla.WaitFor<TradeCancelPacket>(p => true);
                 Assert.DoesNotContain(bram.RoomPackets().OfType<TradeFinishPacket>(), p => true);
+
+                // Ayla's side is over too: accepting again does nothing, and her potion stays.
+                ayla.Send(new AcceptTradePacket(), new RequestTradePacket { username = "Nobody" });
+                ayla.WaitFor<ChatInfoPacket>(p => p.message == "Player not found.");
+                Assert.DoesNotContain("Exception", run.Output);
+                run.master.Stop();
+                Assert.True(run.process.WaitForExit(10000));
+                Assert.Equal(1, run.ReadDb<Database.Models.DbCharacter[]>("characters").First(c => c.id == 2).inventory[6].id);
             }
         }
 

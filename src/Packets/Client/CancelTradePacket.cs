@@ -9,7 +9,7 @@ namespace Worker.Packets.Client
     {
         public override void Handle(Character owner)
         {
-            if(owner.currentTrade != null)
+            if(owner.currentTrade != null && ConnectionManager.Instance.room.characters.ContainsKey(owner.currentTrade.otherId))
             {
                 var other = ConnectionManager.Instance.room.characters[owner.currentTrade.otherId];
                 other.CancelTrade();

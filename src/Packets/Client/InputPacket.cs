@@ -16,8 +16,10 @@ namespace Worker.Packets.Client
 
         public override void Handle(Character owner)
         {
+            // Empty arrays arrive as null; each ability is used with the input of its index.
+            if (inputs == null) return;
             owner.lastInput = inputs[inputs.Length - 1];
-            for(int i = 0; i < abilities.Length; i++)
+            for(int i = 0; abilities != null && i < abilities.Length && i < inputs.Length; i++)
             {
                 owner.lastClientTime = abilities[i].Item2;
                 if(owner.abilities.ContainsKey(abilities[i].Item1) && owner.abilities[abilities[i].Item1].CanUse())

@@ -12,7 +12,7 @@ namespace Worker.Packets.Client
 
         public override void Handle(Character owner)
         {
-            if(owner.currentTrade != null)
+            if(owner.currentTrade != null && ConnectionManager.Instance.room.characters.ContainsKey(owner.currentTrade.otherId))
             {
                 if(owner.currentTrade.ready)
                 {

@@ -473,6 +473,7 @@ namespace Worker.Rooms.Entities.Characters
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                packetsToHandle.Clear();
             }
         }
         public void HandlePacket(List<WorldClientPacket> packets)
@@ -589,7 +590,7 @@ namespace Worker.Rooms.Entities.Characters
         /// </summary>
         public void AcceptTrade()
         {
-            if (currentTrade != null)
+            if (currentTrade != null && ConnectionManager.Instance.room.characters.ContainsKey(currentTrade.otherId))
             {
                 currentTrade.Accept();
                 Character other = ConnectionManager.Instance.room.characters[currentTrade.otherId];
@@ -597,7 +598,11 @@ namespace Worker.Rooms.Entities.Characters
                 List<DbItem> previousItems = new List<DbItem>();
                 if (other.currentTrade.ready)
                 {
-                    for (int i = 6; i < 22; i++)
+                    // Each side takes the other's offers into its empty or offered backpack slots;
+                    // when either lacks the room, nothing moves.
+                    bool fits = Enumerable.Range(6, 16).Count(i => inventory.items[i].IsEmpty() || currentTrade.offers[i - 6]) >= other.currentTrade.offers.Count(o => o)
+                        && Enumerable.Range(6, 16).Count(i => other.inventory.items[i].IsEmpty() || other.currentTrade.offers[i - 6]) >= currentTrade.offers.Count(o => o);
+                    for (int i = 6; fits && i < 22; i++)
                     {
                         int v = i - 6;
                         if (currentTrade.offers[v])
@@ -624,9 +629,8 @@ namespace Worker.Rooms.Entities.Characters
                             items.RemoveAt(0);
                         }
                     }
-                    // Any leftover item means one side ran out of room; the trade is cancelled and
-                    // the leftover items stay in the lists rather than being returned.
-                    if (items.Count == 0 && previousItems.Count == 0)
+                    // When one side lacks the room, the trade is cancelled on both sides.
+                    if (fits)
                     {
                         personalPacketsToSend.Add(new TradeFinishPacket(inventory.items));
                         other.personalPacketsToSend.Add(new TradeFinishPacket(other.inventory.items));
@@ -638,6 +642,8 @@ namespace Worker.Rooms.Entities.Characters
                         personalPacketsToSend.Add(new ChatInfoPacket("Your inventories are too full, the trade has been cancelled", 255, 0, 0));
                         other.personalPacketsToSend.Add(new ChatInfoPacket("Your inventories are too full, the trade has been cancelled", 255, 0, 0));
                         personalPacketsToSend.Add(new TradeCancelPacket());
+                        other.personalPacketsToSend.Add(new TradeCancelPacket());
+                        other.CancelTrade();
                         CancelTrade();
                     }
                 }
@@ -746,13 +752,13 @@ namespace Worker.Rooms.Entities.Characters
                 #region healthTooHigh
                 if (stats[17].Value - stats[8].Value > 10)
                 {
-                    stats[17].AddModifier(new StatModifier(stats[17].Value - stats[8].Value, StatModifierType.FlatBonus));
+                    stats[17].AddModifier(new StatModifier(stats[8].Value - stats[17].Value, StatModifierType.FlatBonus));
                 }
                 #endregion
                 #region arcTooHigh
                 if (stats[18].Value - stats[9].Value > 10)
                 {
-                    stats[18].AddModifier(new StatModifier(stats[18].Value - stats[9].Value, StatModifierType.FlatBonus));
+                    stats[18].AddModifier(new StatModifier(stats[9].Value - stats[18].Value, StatModifierType.FlatBonus));
                 }
                 #endregion
                 #endregion

@@ -59,7 +59,7 @@ namespace Worker.Rooms.Entities.Characters
             // Strips every non-basic ability before reapplying, so ranks are layered onto a fresh
             // set.
             SetAbilities();
-            foreach (var talent in tree)
+            foreach (var talent in tree.OrderBy(t => System.Convert.ToInt32(t.Key)))
             {
                 TalentTreeLeaf leaf = classTalents.talentTree[System.Convert.ToInt32(talent.Key)];
                 leaf.Apply((Character)this, talent.Value);
@@ -147,9 +147,9 @@ namespace Worker.Rooms.Entities.Characters
 
             if (skillPoints >= 0)
             {
-                // Applied in dictionary enumeration order, so an augment can run before the
-                // ability it targets is added; AugmentLeaf then does nothing for it.
-                foreach (var talent in tree)
+                // Applied in leaf order: a requirement always comes before the leaves that need
+                // it, so an ability is added before its augments.
+                foreach (var talent in tree.OrderBy(t => t.Key))
                 {
                     TalentTreeLeaf leaf = classTalents.talentTree[talent.Key];
                     leaf.Apply((Character)this, talent.Value);

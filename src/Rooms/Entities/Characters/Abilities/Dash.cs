@@ -52,7 +52,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities {
             if(id == 0) {
                 float[] speedValues = new float[] { 0.05f, 0.1f, 0.15f, 0.2f, 0.25f };
                 val = speedValues[rank];
-            } else {
+            } else if(!augments.Contains(0)) {
                 float[] evasionValues = new float[] { 0.07f, 0.14f, 0.21f, 0.28f, 0.35f };
                 val = evasionValues[rank];
             }

@@ -27,6 +27,12 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             Vector2 mouseDir = new Vector2(mouseInput.X - owner.Position.X, mouseInput.Y - owner.Position.Y);
             float angle = (float)Math.Atan2(mouseDir.Y, mouseDir.X);
 
+            // A fresh cast starts the count again, so its first missile uses exponent 0.
+            if (pending.Count == 0)
+            {
+                missilesFired = 0;
+            }
+
             ProjectileData projectileData = GetProjectileData();
             owner.Shoot(angle, 1, 0, projectileData, owner.Position, clientTime);
 
@@ -42,8 +48,6 @@ namespace Worker.Rooms.Entities.Characters.Abilities
                     owner.abilitiesToProcess.Add(pendingAbility);
                     pending.Add(pendingAbility);
                 }   
-                // Resetting the count here makes the first missile use exponent 0.
-                missilesFired = 0;
             }
             else
             {

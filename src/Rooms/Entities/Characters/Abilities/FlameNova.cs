@@ -33,7 +33,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             projectileData.lifetime = 400;
             projectileData.speed = 12.5f;
             projectileData.spriteOffset = 270;
-            projectileData.statusEffects = new StatusEffectData[0];
+            projectileData.statusEffects = new StatusEffectData[] { GetStatusEffect(0) };
 
             return projectileData;
         }

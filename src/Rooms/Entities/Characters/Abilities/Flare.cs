@@ -30,9 +30,9 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             // loaded, the one loaded last decides the count.
             for (int i = 0; i < num; i++)
             {
-                // 360 / num is integer division, and the result is passed to Cos and Sin as
-                // radians.
-                float angIncrement = i * (360 / num);
+                // 360 / num is integer division, and the result is turned into radians for Cos
+                // and Sin.
+                float angIncrement = Maths.ToRadians(i * (360 / num));
                 Vector2 pos = new Vector2((float)Math.Cos(angIncrement), (float)Math.Sin(angIncrement)) * 8 + mouseInput;
 
                 Vector2 mouseDir = new Vector2(mouseInput.X - pos.X, mouseInput.Y - pos.Y);

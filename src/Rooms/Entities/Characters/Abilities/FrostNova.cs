@@ -52,7 +52,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities
                     else if (augments.Contains(ERUPTION_OF_ICE))
                     {
                         // Deal more damage                        
-                        if (((Stats.BaseStat)enemy.stats[(int)BaseStat.MovementSpeed]).BaseValue < enemy.stats[(int)BaseStat.MovementSpeed].Value)
+                        if (((Stats.BaseStat)enemy.stats[(int)BaseStat.MovementSpeed]).BaseValue > enemy.stats[(int)BaseStat.MovementSpeed].Value)
                         {
                             enemy.Hit(150, owner, clientTime);
                         }

@@ -21,9 +21,9 @@ namespace Worker.Rooms.Entities.Characters.Abilities
 
         public override void Use(Vector2 moveInput, Vector2 mouseInput, long clientTime)
         {
-            // The query box is 5 by 5 around the caster, so it reaches only 2.5 units each way;
-            // the 5-unit distance check can only trim corners of it.
-            foreach (var other in ConnectionManager.Instance.room.world.Find(new RectangleF(owner.Position.X - 2.5f, owner.Position.Y - 2.5f, 5f, 5f), CollisionTag.Player))
+            // The query box is 10 by 10 around the caster; the 5-unit distance check trims it to
+            // a circle.
+            foreach (var other in ConnectionManager.Instance.room.world.Find(new RectangleF(owner.Position.X - 5f, owner.Position.Y - 5f, 10f, 10f), CollisionTag.Player))
             {
                 var distance = Vector2.Distance(other.Bounds.Center, owner.Position);
 
@@ -70,8 +70,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
 
                         // Unlike the augmented branches, this one adds the effect on the server
                         // for every player and also sends a packet to players other than the
-                        // caster.
-                        otherCharacter.AddStatusEffect(StatusEffectType.Armored, "Armored", new StatModifierData[] { armored }, false, clientTime + 3000L);
+                        // caster; their expiry uses the room clock, as in the packet.
+                        otherCharacter.AddStatusEffect(StatusEffectType.Armored, "Armored", new StatModifierData[] { armored }, false, (otherCharacter.entityId == owner.entityId ? clientTime : ConnectionManager.Instance.room.clock.Time) + 3000L);
                         if (otherCharacter.entityId != owner.entityId)
                         {
                             otherCharacter.personalPacketsToSend.Add(new StatusEffectPacket(otherCharacter.entityId, StatusEffectType.Armored, "Armored", new StatModifierData[] { armored }, false, ConnectionManager.Instance.room.clock.Time + 3000L));

@@ -21,9 +21,9 @@ namespace Worker.Rooms.Entities.Characters.Abilities
 
         public override void Use(Vector2 moveInput, Vector2 mouseInput, long clientTime)
         {
-            // The 8x8 box is searched around the owner, while the later check uses radius 8, so
-            // only enemies inside the box are candidates.
-            IBox[] targets = ConnectionManager.Instance.room.world.Find(owner.Position.X - 4, owner.Position.Y - 4, 8, 8,
+            // The 16x16 box is searched around the owner, and the later check trims it to radius
+            // 8.
+            IBox[] targets = ConnectionManager.Instance.room.world.Find(owner.Position.X - 8, owner.Position.Y - 8, 16, 16,
                 CollisionTag.Enemy);
 
 

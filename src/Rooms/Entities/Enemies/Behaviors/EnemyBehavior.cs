@@ -162,9 +162,9 @@ namespace Worker.Rooms.Entities.Enemies.Behaviors {
                     if (Vector2.Distance(enemy.Position, new Vector2(box.X, box.Y)) < distance) { //checks that it finds it in a circle not a square
                         var closest = (Character)box.Data;
 
-                        // A character in stealth is returned at once, ahead of any closer ones.
+                        // A character in stealth is passed over.
                         if (closest.HasStatusEffect(StatusEffectType.STEALTH)) {
-                            return closest;
+                            continue;
                         }
 
                         if (currentClosest == null) {

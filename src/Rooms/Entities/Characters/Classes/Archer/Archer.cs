@@ -69,9 +69,9 @@ namespace Worker.Rooms.Entities.Characters.Classes.Archer {
             //29
             talentTree[29] = new AbilityLeaf(26, 1, 5, MarkedShot.ID);
             //30
-            talentTree[30] = new AugmentLeaf(new int[] { 31 }, 28, 1, 1, MarkedShot.ID, 0);
+            talentTree[30] = new AugmentLeaf(new int[] { 31 }, 29, 1, 1, MarkedShot.ID, 0);
             //31
-            talentTree[31] = new AugmentLeaf(new int[] { 30 }, 28, 1, 1, MarkedShot.ID, 1);
+            talentTree[31] = new AugmentLeaf(new int[] { 30 }, 29, 1, 1, MarkedShot.ID, 1);
             //32
             talentTree[32] = new ModifierLeaf(5, 1, 2, new float[] { 2, 4, 6, 8, 10 }, StatModifierType.Flat);
             //33
