@@ -112,11 +112,12 @@ namespace Worker.Tests
             using (TestClient ayla = run.Join(1002))
             using (TestClient bram = run.Join(1003))
             {
+                // Away from both spawn points, toward the wall column at x = 15.
                 for (int i = 0; i < 20; i++)
                 {
-                    bram.Use(0, new Vector2(0, 1), Vector2.Zero, bram.info.currentTime + i);
+                    bram.Use(0, new Vector2(1, 0), Vector2.Zero, bram.info.currentTime + i);
                 }
-                bram.WaitFor<MovePacket>(p => p.entityId == bram.info.entityId && p.position.Y > 10);
+                bram.WaitFor<MovePacket>(p => p.entityId == bram.info.entityId && p.position.X > 10);
                 // The room's first 10 s count as a wait too.
                 WorkerRun.WaitFor(() => ayla.RoomPackets().OfType<CharacterRegenPacket>().Count(p => p.entityId == ayla.info.entityId) >= 10, 15000);
                 ayla.Send(new RequestTeleportPacket { entityId = bram.info.entityId });
