@@ -90,7 +90,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             // Slot 0 holds the bow; with no bow the bow term counts as 0.
             if (!owner.inventory.items[0].IsEmpty())
             {
-                bowMin = (int) owner.inventory.items[0].itemData.projectiles[0].damage.min;
+                bowMin = owner.inventory.items[0].itemData.projectiles[0].damage.min;
             }
 
             // Flat value with no spread, e.g. bow min 20 and Agility 50 give 20 + 15 + 85 = 120.

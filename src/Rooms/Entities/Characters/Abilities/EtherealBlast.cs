@@ -87,8 +87,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
 
             if (!owner.inventory.items[0].IsEmpty())
             {
-                damage.min = (int) owner.inventory.items[0].itemData.projectiles[0].damage.min;
-                damage.max = (int) owner.inventory.items[0].itemData.projectiles[0].damage.max;
+                damage.min = owner.inventory.items[0].itemData.projectiles[0].damage.min;
+                damage.max = owner.inventory.items[0].itemData.projectiles[0].damage.max;
 
                 // Bow average plus Agility * 0.8, e.g. bow 10 to 20 and Agility 30 give 15 + 24 =
                 // 39.

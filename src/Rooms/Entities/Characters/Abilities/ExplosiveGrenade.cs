@@ -119,8 +119,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             int bowMax = 0;
             if (!owner.inventory.items[0].IsEmpty())
             {
-                bowMin = (int) owner.inventory.items[0].itemData.projectiles[0].damage.min;
-                bowMax = (int) owner.inventory.items[0].itemData.projectiles[0].damage.max;
+                bowMin = owner.inventory.items[0].itemData.projectiles[0].damage.min;
+                bowMax = owner.inventory.items[0].itemData.projectiles[0].damage.max;
             }
 
             // With augment 0 the impact scales less with Agility (1.05 against 2) in exchange for

@@ -55,7 +55,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities
         public void Shoot( Humper.Base.Vector2 abilityInputPacket, long clientTime)
         {
             Humper.Base.Vector2 diff = new Humper.Base.Vector2(abilityInputPacket.X - base.owner.Position.X, abilityInputPacket.Y - base.owner.Position.Y);
-            float angle = (float)(Math.Atan2((double)diff.Y, (double)diff.X));
+            float angle = (float)Math.Atan2(diff.Y, diff.X);
             var projData = this.GetProjectileData();
             this.owner.Shoot(angle, 1, 0f, projData, this.owner.Position, clientTime);
         }

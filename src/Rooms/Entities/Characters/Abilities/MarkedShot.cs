@@ -89,8 +89,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             int bowMax = 0;
             if (!owner.inventory.items[0].IsEmpty())
             {
-                bowMin = (int) owner.inventory.items[0].itemData.projectiles[0].damage.min;
-                bowMax = (int) owner.inventory.items[0].itemData.projectiles[0].damage.max;
+                bowMin = owner.inventory.items[0].itemData.projectiles[0].damage.min;
+                bowMax = owner.inventory.items[0].itemData.projectiles[0].damage.max;
             }
 
             int avg = (int) ((bowMin + bowMax) / 2f) + (int) (owner.stats[(int) ModifierTypes.Agility].Value * 1.2f);

@@ -73,8 +73,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             int bowMax = 0;
             if (!owner.inventory.items[0].IsEmpty())
             {
-                bowMin = (int) owner.inventory.items[0].itemData.projectiles[0].damage.min;
-                bowMax = (int) owner.inventory.items[0].itemData.projectiles[0].damage.max;
+                bowMin = owner.inventory.items[0].itemData.projectiles[0].damage.min;
+                bowMax = owner.inventory.items[0].itemData.projectiles[0].damage.max;
             }
 
             // Augment 1 adds two arrows but lowers the Agility factor from 0.7 to 0.4.

@@ -79,8 +79,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             int bowMax = 0;
             if (!owner.inventory.items[0].IsEmpty())
             {
-                bowMin = (int) owner.inventory.items[0].itemData.projectiles[0].damage.min;
-                bowMax = (int) owner.inventory.items[0].itemData.projectiles[0].damage.max;
+                bowMin = owner.inventory.items[0].itemData.projectiles[0].damage.min;
+                bowMax = owner.inventory.items[0].itemData.projectiles[0].damage.max;
             }
 
             // Poison tick is bow average plus Agility * 2.2, or * 1.05 with augment 0, truncated

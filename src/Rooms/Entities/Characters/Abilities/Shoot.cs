@@ -81,9 +81,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             var diff = mouseInput - owner.Position;
             var angle = (float)Math.Atan2(diff.Y, diff.X);
             var desc = this.owner.inventory.items[0].itemData;
-            // The result is cast with as, so projs is null if Shoot returns some other array type
-            // and the loop below would then throw.
-            projs = this.owner.Shoot(angle, desc.numShots, desc.shotSpace, GetProjectileData(), this.owner.Position, clientTime) as CharacterProjectile[];
+            projs = this.owner.Shoot(angle, desc.numShots, desc.shotSpace, GetProjectileData(), this.owner.Position, clientTime);
 
             for (int i = 0; i < projs.Length; i++)
             {

@@ -23,7 +23,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities
         {
             Humper.Base.Vector2 diff = new Humper.Base.Vector2(mouseInput.X - base.owner.Position.X, mouseInput.Y - base.owner.Position.Y);
             // Atan2 of the owner-to-mouse vector gives the aim angle in radians.
-            float angle = (float)(Math.Atan2((double)diff.Y, (double)diff.X));
+            float angle = (float)Math.Atan2(diff.Y, diff.X);
             var projData = this.GetProjectileData();
             this.owner.Shoot(angle, num, space, projData, this.owner.Position, clientTime);
         }

@@ -71,7 +71,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             int bowMax = 0;
             if (!owner.inventory.items[0].IsEmpty())
             {
-                bowMax = (int) owner.inventory.items[0].itemData.projectiles[0].damage.max;
+                bowMax = owner.inventory.items[0].itemData.projectiles[0].damage.max;
             }
 
             // Scales with Attack rather than Agility, e.g. bow max 30 and Attack 10 give 30 - 8 +
@@ -91,8 +91,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             int bowMax = 0;
             if (!owner.inventory.items[0].IsEmpty())
             {
-                bowMin = (int) owner.inventory.items[0].itemData.projectiles[0].damage.min;
-                bowMax = (int) owner.inventory.items[0].itemData.projectiles[0].damage.max;
+                bowMin = owner.inventory.items[0].itemData.projectiles[0].damage.min;
+                bowMax = owner.inventory.items[0].itemData.projectiles[0].damage.max;
             }
 
             // Bleed tick is bow average plus Agility * 0.45, truncated once at the end.

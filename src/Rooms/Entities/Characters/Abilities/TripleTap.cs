@@ -23,9 +23,9 @@ namespace Worker.Rooms.Entities.Characters.Abilities
         public override void Use(Humper.Base.Vector2 moveInput, Humper.Base.Vector2 mouseInput, long clientTime)
         {
             Humper.Base.Vector2 diff = new Humper.Base.Vector2(mouseInput.X - base.owner.Position.X, mouseInput.Y - base.owner.Position.Y);
-            float angle = (float)(Math.Atan2((double)diff.Y, (double)diff.X));
+            float angle = (float)Math.Atan2(diff.Y, diff.X);
             var projData = this.GetProjectileData();
-            projs = this.owner.Shoot(angle, 1, 0f, projData, this.owner.Position, clientTime) as CharacterProjectile[];
+            projs = this.owner.Shoot(angle, 1, 0f, projData, this.owner.Position, clientTime);
             if (this.augments.Contains(0))
             {
                 for(int i = 0; i< projs.Length; i++)
