@@ -184,20 +184,20 @@ namespace Worker.Rooms.Entities.Characters
                 foreach(var item in abilities.Values.Reverse())
                 {
                     item.Dispose();
-                    if (item.abilityData.id != 0 && item.abilityData.id != 1)
+                    if (item.abilityData.id != Move.ID && item.abilityData.id != Shoot.ID)
                     {
                         abilities.Remove(item.abilityData.id);
                     }
                 }
                 // Assumes slots 0 and 1 exist whenever the dictionary is non-empty, which the
                 // first-call branch guarantees.
-                abilities[0].augments.Clear();
-                abilities[1].augments.Clear();
+                abilities[Move.ID].augments.Clear();
+                abilities[Shoot.ID].augments.Clear();
             }
             else
             {
-                abilities.Add(0, new Move((Character)this));
-                abilities.Add(1, new Shoot((Character)this));
+                abilities.Add(Move.ID, new Move((Character)this));
+                abilities.Add(Shoot.ID, new Shoot((Character)this));
             }
 
             // A fresh innate ability is created each rebuild; an InnateLeaf may later swap it out.

@@ -77,7 +77,7 @@ namespace Worker.Rooms.Entities.Characters.Classes.Archer {
             //33
             talentTree[33] = new ModifierLeaf(5, 1, 9, new float[] { 0.02f, 0.04f, 0.06f, 0.08f, 0.1f }, StatModifierType.Percent);
             //34
-            talentTree[34] = new AugmentLeaf(5, 1, 1, 0);
+            talentTree[34] = new AugmentLeaf(5, 1, SHOOT, 0);
             //35
             talentTree[35] = new ModifierLeaf(5, 1, 14, new float[] { 1, 2, 3, 4, 5 }, StatModifierType.Flat);
             //36

@@ -9,9 +9,9 @@ namespace Worker.Rooms.Entities.Characters.Classes.Warrior {
             //0
             talentTree[0] = new ModifierLeaf(5, 1, 7, new float[] { 0.12f, 0.14f, 0.16f, 0.18f, 0.2f }, Resources.Models.StatModifierType.Percent);
             //1
-            talentTree[1] = new AugmentLeaf(5, 1, 1, 1);
+            talentTree[1] = new AugmentLeaf(5, 1, SHOOT, 1);
             //2
-            talentTree[2] = new AugmentLeaf(5, 1, 1, 2);
+            talentTree[2] = new AugmentLeaf(5, 1, SHOOT, 2);
             //3
             talentTree[3] = new ModifierLeaf(5, 1, 16, new float[] { 4, 8, 12, 16, 20 }, new Resources.Models.StatModifierType());
             //4
@@ -79,7 +79,7 @@ namespace Worker.Rooms.Entities.Characters.Classes.Warrior {
             //35
             talentTree[35] = new ModifierLeaf(5, 1, 14, new float[] { 0.02f, 0.04f, 0.06f, 0.08f, 0.1f }, Resources.Models.StatModifierType.Percent);
             //36
-            talentTree[36] = new AugmentLeaf(5, 1, 1, 3);
+            talentTree[36] = new AugmentLeaf(5, 1, SHOOT, 3);
             //37
             talentTree[37] = new AbilityLeaf(1, 5, Bloodlust.ID);
             //38
