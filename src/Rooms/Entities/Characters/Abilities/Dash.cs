@@ -15,7 +15,7 @@ namespace Worker.Rooms.Entities.Characters.Abilities {
     public class Dash : Ability {
         public static int ID = 2;
 
-        private float val;
+        private float bonus;
 
         private readonly float distance = 3f;
 
@@ -34,16 +34,16 @@ namespace Worker.Rooms.Entities.Characters.Abilities {
             owner.lastPosition = owner.Position;
 
             if(augments.Contains(0)) {
-                StatModifierData StatModifierData = new StatModifierData(4, val, StatModifierType.PercentAdditive);
+                StatModifierData statModifierData = new StatModifierData(4, bonus, StatModifierType.PercentAdditive);
                 owner.AddStatusEffect(StatusEffectType.Speedy,
                     "Speedy",
-                    new StatModifierData[] { StatModifierData },
+                    new StatModifierData[] { statModifierData },
                     false, clientTime + (3 * 1000));
             } else if(augments.Contains(1)) {
-                StatModifierData StatModifierData = new StatModifierData(13, val, StatModifierType.Percent);
+                StatModifierData statModifierData = new StatModifierData(13, bonus, StatModifierType.Percent);
                 owner.AddStatusEffect(StatusEffectType.Evasive,
                     "Evasive",
-                    new StatModifierData[] { StatModifierData },
+                    new StatModifierData[] { statModifierData },
                     false, clientTime + (3 * 1000));
             }
         }
@@ -51,10 +51,10 @@ namespace Worker.Rooms.Entities.Characters.Abilities {
         public override void LoadAugment(int id, int rank) {
             if(id == 0) {
                 float[] speedValues = new float[] { 0.05f, 0.1f, 0.15f, 0.2f, 0.25f };
-                val = speedValues[rank];
+                bonus = speedValues[rank];
             } else if(!augments.Contains(0)) {
                 float[] evasionValues = new float[] { 0.07f, 0.14f, 0.21f, 0.28f, 0.35f };
-                val = evasionValues[rank];
+                bonus = evasionValues[rank];
             }
             augments.Add(id);
         }

@@ -68,11 +68,11 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             }
         }
 
-        public void Shoot(Vector2 abilityInputPacket, long clientTime)
+        public void Shoot(Vector2 mouseInput, long clientTime)
         {
             // Shoot bow
-            Vector2 delta = new Vector2(abilityInputPacket.X - owner.Position.X,
-                abilityInputPacket.Y - owner.Position.Y);
+            Vector2 delta = new Vector2(mouseInput.X - owner.Position.X,
+                mouseInput.Y - owner.Position.Y);
             float angle = (float) Math.Atan2(delta.Y, delta.X);
 
             ProjectileData data = GetProjectileData();

@@ -81,14 +81,13 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             }
             else if (augments.Contains(1))
             {
-                // Despite the variable name this lowers Attack by 25%, not movement.
-                StatModifierData slowedData =
+                StatModifierData weakenedData =
                     new StatModifierData((int) ModifierTypes.Attack, -0.25f, StatModifierType.Multi);
-                StatusEffectData slowed =
+                StatusEffectData weakened =
                     new StatusEffectData(StatusEffectType.Weakened, "Weakened",
-                        new[] {slowedData}, 3000);
+                        new[] {weakenedData}, 3000);
                     
-                data.statusEffects = new[] {slowed};
+                data.statusEffects = new[] {weakened};
             }
             else
             {

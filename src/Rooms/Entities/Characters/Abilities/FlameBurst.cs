@@ -77,14 +77,14 @@ namespace Worker.Rooms.Entities.Characters.Abilities
         public Damage GetDamage()
         {
             Damage damage = new Damage();
-            int firstDamage = 0, secondDamage = 0;
+            int minDamage = 0, maxDamage = 0;
             if(!owner.inventory.items[0].IsEmpty())
             {
-                firstDamage = owner.inventory.items[0].itemData.projectiles[0].damage.min;
-                secondDamage = owner.inventory.items[0].itemData.projectiles[0].damage.max;
+                minDamage = owner.inventory.items[0].itemData.projectiles[0].damage.min;
+                maxDamage = owner.inventory.items[0].itemData.projectiles[0].damage.max;
             }
             // For example, an item with 10 to 20 damage and Magic 50 gives 15 + 60 = 75.
-            int damageNum = (int)((firstDamage + secondDamage)/2f) + (int)(owner.stats[(int)BaseStat.Magic].Value * 1.2f); 
+            int damageNum = (int)((minDamage + maxDamage)/2f) + (int)(owner.stats[(int)BaseStat.Magic].Value * 1.2f); 
 
             damage.min = damageNum;
             damage.max = damageNum;

@@ -45,14 +45,14 @@ namespace Worker.Rooms.Entities.Characters.Abilities
 
         public override int GetCooldown()
         {
-            long intCooldown = abilityData.cooldown;
+            long cooldown = abilityData.cooldown;
             if (augments.Contains(FIRESTORM))
             {
-                intCooldown = abilityData.cooldown + 3000;
+                cooldown = abilityData.cooldown + 3000;
             }
             // Cooldown reduction is a percentage. For example, a 3000 ms cooldown plus Firestorm's
             // 3000 is 6000, and with CDR 20 that becomes 4800.
-            return (int)(intCooldown - intCooldown * (owner.stats[(int)BaseStat.CooldownReduction].Value / 100f));
+            return (int)(cooldown - cooldown * (owner.stats[(int)BaseStat.CooldownReduction].Value / 100f));
         }
 
         public override int GetManaCost()

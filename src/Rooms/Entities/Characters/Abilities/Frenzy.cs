@@ -78,14 +78,14 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             var p = (CharacterProjectile)sender;
             if (e.target != null)
             {
-                // Despite its name this is a 10% defense cut, part of every Berserk given here.
-                var slow = new StatModifierData(StatsType.Defense, -.10f, StatModifierType.Percent);
+                // A 10% defense cut is part of every Berserk given here.
+                var defenseCut = new StatModifierData(StatsType.Defense, -.10f, StatModifierType.Percent);
                 // Augment 0 takes precedence, so with both loaded the hit uses 0's buff while
                 // damage still gets 1's quarter cut.
                 if (this.augments.Contains(0))
                 {
                     var buff = new StatModifierData(StatsType.Dexterity, 10, StatModifierType.Flat);
-                    this.owner.AddStatusEffect(StatusEffectType.Berserk, "Berserk", new StatModifierData[] { buff, slow }, false, e.clientTime + 5000);
+                    this.owner.AddStatusEffect(StatusEffectType.Berserk, "Berserk", new StatModifierData[] { buff, defenseCut }, false, e.clientTime + 5000);
                 }
                 else
                 {
@@ -95,11 +95,11 @@ namespace Worker.Rooms.Entities.Characters.Abilities
                     {
                         // Flat +35 on stat 17 is added only in the augment 1 branch.
                         var crit = new StatModifierData(17, 35, StatModifierType.Flat);
-                        this.owner.AddStatusEffect(StatusEffectType.Berserk, "Berserk", new StatModifierData[] { status, slow, berserkBuff, crit}, false, e.clientTime + 5000);
+                        this.owner.AddStatusEffect(StatusEffectType.Berserk, "Berserk", new StatModifierData[] { status, defenseCut, berserkBuff, crit}, false, e.clientTime + 5000);
                     }
                     else
                     {
-                        this.owner.AddStatusEffect(StatusEffectType.Berserk, "Berserk", new StatModifierData[] { status, slow, berserkBuff }, false, e.clientTime + 5000);
+                        this.owner.AddStatusEffect(StatusEffectType.Berserk, "Berserk", new StatModifierData[] { status, defenseCut, berserkBuff }, false, e.clientTime + 5000);
                     }
                 }
             }

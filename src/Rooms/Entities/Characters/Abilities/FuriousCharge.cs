@@ -52,9 +52,9 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             this.owner.lastPosition = this.owner.Position;
             this.owner.AddStatusEffect(StatusEffectType.Invincible, "Invincible", new StatModifierData[] { }, false, clientTime + 750);
         }
-        public void Shoot( Humper.Base.Vector2 abilityInputPacket, long clientTime)
+        public void Shoot( Humper.Base.Vector2 mouseInput, long clientTime)
         {
-            Humper.Base.Vector2 diff = new Humper.Base.Vector2(abilityInputPacket.X - base.owner.Position.X, abilityInputPacket.Y - base.owner.Position.Y);
+            Humper.Base.Vector2 diff = new Humper.Base.Vector2(mouseInput.X - base.owner.Position.X, mouseInput.Y - base.owner.Position.Y);
             float angle = (float)Math.Atan2(diff.Y, diff.X);
             var projData = this.GetProjectileData();
             this.owner.Shoot(angle, 1, 0f, projData, this.owner.Position, clientTime);

@@ -40,11 +40,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
                         enemy.Position.Y - owner.Position.Y);
                     float angle = (float) Math.Atan2(delta.Y, delta.X);
 
-                    int distance = (int) Vector2.Distance(enemy.Position, owner.Position);
-
-
-                    ProjectileData dataa = GetProjectileData();
-                    owner.Shoot(angle, 1, 0f, dataa, owner.Position, clientTime);
+                    ProjectileData data = GetProjectileData();
+                    owner.Shoot(angle, 1, 0f, data, owner.Position, clientTime);
                 }
             }
         }

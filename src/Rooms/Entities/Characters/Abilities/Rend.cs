@@ -50,9 +50,9 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             }
             else
             {
-                StatModifierData enhancedBleeding = new StatModifierData((int)StatId.Health, -GetBleedDamage(), StatModifierType.Additive);
-                StatusEffectData enhancedBleedEffect = new StatusEffectData(StatusEffectType.DamageOverTime, "Bleeding", new StatModifierData[] { enhancedBleeding }, 6000L, true);
-                projectileData.statusEffects = new StatusEffectData[] { enhancedBleedEffect };
+                StatModifierData bleeding = new StatModifierData((int)StatId.Health, -GetBleedDamage(), StatModifierType.Additive);
+                StatusEffectData bleedEffect = new StatusEffectData(StatusEffectType.DamageOverTime, "Bleeding", new StatModifierData[] { bleeding }, 6000L, true);
+                projectileData.statusEffects = new StatusEffectData[] { bleedEffect };
             }
 
             return projectileData;

@@ -33,8 +33,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
         {
             // Aim vector from the owner to the cursor; Atan2 turns it into a heading, e.g. cursor
             // straight above gives pi/2.
-            Vector2 a = new Vector2(mouseInput.X - owner.Position.X, mouseInput.Y - owner.Position.Y);
-            float radian = (float)Math.Atan2(a.Y, a.X);
+            Vector2 mouseDir = new Vector2(mouseInput.X - owner.Position.X, mouseInput.Y - owner.Position.Y);
+            float radian = (float)Math.Atan2(mouseDir.Y, mouseDir.X);
 
             ProjectileData data = GetProjectileData();
             // Only the projectiles added by this call get the handler, so earlier shards are not

@@ -31,9 +31,9 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             // of 0.06.
             if (augments.Contains(0))
             {
-                StatModifierData PhysResuceMulti = new StatModifierData((int)StatId.Defense, -0.06f, StatModifierType.Multiplicative);
+                StatModifierData defenseReduction = new StatModifierData((int)StatId.Defense, -0.06f, StatModifierType.Multiplicative);
                 StatusEffectData slowEffect = new StatusEffectData(StatusEffectType.Slowing, "Slowed", new StatModifierData[] { slowing }, 1000L);
-                StatusEffectData maelstromEffect = new StatusEffectData(StatusEffectType.Debuff, "Exposed", new StatModifierData[] { PhysResuceMulti }, 4000L);
+                StatusEffectData maelstromEffect = new StatusEffectData(StatusEffectType.Debuff, "Exposed", new StatModifierData[] { defenseReduction }, 4000L);
 
                 projectileData.statusEffects = new StatusEffectData[] { slowEffect, maelstromEffect };
             }

@@ -38,8 +38,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             // the crit bonus run only when augment 2 is present.
             if (!augments.Contains(2))
             {
-                StatModifierData jumped = new StatModifierData((int)StatId.Damage, -1f, StatModifierType.Percentage);
-                StatusEffectData bulwarkStunEffect = new StatusEffectData(StatusEffectType.Stunning, "Stunned", new StatModifierData[] { jumped }, 2000L);
+                StatModifierData stun = new StatModifierData((int)StatId.Damage, -1f, StatModifierType.Percentage);
+                StatusEffectData bulwarkStunEffect = new StatusEffectData(StatusEffectType.Stunning, "Stunned", new StatModifierData[] { stun }, 2000L);
                 projectileData.statusEffects = new StatusEffectData[] { bulwarkStunEffect };
             }
             else if(augments.Contains(1))

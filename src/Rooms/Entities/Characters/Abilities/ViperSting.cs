@@ -96,8 +96,8 @@ namespace Worker.Rooms.Entities.Characters.Abilities
             {
                 // Seeding from the entity id gives the same outcome for the same projectile id;
                 // chanceOfCd is 0.01 to 0.05 by rank.
-                var seed = new Random(p.entityId);
-                if(seed.NextDouble() < this.chanceOfCd)
+                var roll = new Random(p.entityId);
+                if(roll.NextDouble() < this.chanceOfCd)
                 {
                     // Setting endTime to zero clears the remaining cooldown.
                     this.endTime = 0;
