@@ -101,16 +101,16 @@ namespace Worker
             {
                 // Every Ability subtype must declare a public static int field named ID, or this
                 // line throws.
-                int data = (int)myType.GetField("ID", BindingFlags.Static | BindingFlags.Public).GetValue(null);
+                int id = (int)myType.GetField("ID", BindingFlags.Static | BindingFlags.Public).GetValue(null);
                 // A duplicate ID prints the type name, then Add throws on the line below.
-                if (LoadAbility.ContainsKey(data))
+                if (LoadAbility.ContainsKey(id))
                 {
                     Console.WriteLine(myType.Name);
                 }
 
                 // Each factory takes the owning character and needs a matching single-argument
                 // constructor on the ability type.
-                LoadAbility.Add(data, (master) => (Ability)Activator.CreateInstance(myType, master));
+                LoadAbility.Add(id, (master) => (Ability)Activator.CreateInstance(myType, master));
             }
         }
     }

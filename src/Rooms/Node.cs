@@ -92,14 +92,14 @@ namespace Worker.Rooms
             if(!characters.Contains(c))
             {
                 characters.Add(c);
-                Vector2 dif = Realm.GetNodePos(newPos);
+                Vector2 nodePos = Realm.GetNodePos(newPos);
                 List<int> ids = new List<int>();
                 for (int y = -1; y < 2; y++)
                 {
                     for (int x = -1; x < 2; x++)
                     {
 
-                        Vector2 adjPos = new Vector2(dif.X + x, dif.Y + y);
+                        Vector2 adjPos = new Vector2(nodePos.X + x, nodePos.Y + y);
                         if (nodes.ContainsKey(adjPos))
                         {
                             for(int i = 0; i < nodes[adjPos].enemies.Count; i++)

@@ -103,9 +103,9 @@ namespace Worker.Packets.Server
         [ProtoMember(7)]
         public float space;
 
-        public EnemyShootPacket(int newShooterIds, float newRadian, long newStartTime, Vector2 newStartPos, int newIndex, int[] newIds, float newSpace)
+        public EnemyShootPacket(int newShooterId, float newRadian, long newStartTime, Vector2 newStartPos, int newIndex, int[] newIds, float newSpace)
         {
-            this.shooterId = newShooterIds;
+            this.shooterId = newShooterId;
             this.radian = newRadian;
             this.startTime = newStartTime;
             this.startPos = newStartPos;

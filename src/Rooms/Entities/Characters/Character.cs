@@ -353,8 +353,8 @@ namespace Worker.Rooms.Entities.Characters
                 case Commands.Ban:
                     if (connection.dbAccount.rank == 7)
                     {
-                        string br = args.Trim().ToLower();
-                        Character ch = ConnectionManager.Instance.room.characters.Values.Where(x => x.connection.dbAccount.username.ToLower().Equals(br)).FirstOrDefault();
+                        string username = args.Trim().ToLower();
+                        Character ch = ConnectionManager.Instance.room.characters.Values.Where(x => x.connection.dbAccount.username.ToLower().Equals(username)).FirstOrDefault();
                         if (ch != null)
                         {
                             DatabaseContainer.Instance.BanAccount(ch.connection.dbAccount.id);
@@ -512,8 +512,8 @@ namespace Worker.Rooms.Entities.Characters
         {
             if (lastTpTime + 10000 > ConnectionManager.Instance.room.clock.Time)
             {
-                var tsxt = (lastTpTime + 10000 - ConnectionManager.Instance.room.clock.Time) / 1000f;
-                personalPacketsToSend.Add(new ChatInfoPacket("Please wait " + tsxt + " seconds before teleporting again.", 255, 0, 0));
+                var secondsLeft = (lastTpTime + 10000 - ConnectionManager.Instance.room.clock.Time) / 1000f;
+                personalPacketsToSend.Add(new ChatInfoPacket("Please wait " + secondsLeft + " seconds before teleporting again.", 255, 0, 0));
                 return;
             }
             Character ch = ConnectionManager.Instance.room.characters.Values.Where(x => x.entityId == targetId).FirstOrDefault();
@@ -542,11 +542,11 @@ namespace Worker.Rooms.Entities.Characters
         public CharacterProjectile[] Shoot(float radian, int number, float space, ProjectileData projectileData, Vector2 startPos, long time)
         {
             CharacterProjectile[] ret = new CharacterProjectile[number];
-            float unity = Maths.ToDegrees(radian);
+            float startAngle = Maths.ToDegrees(radian);
             float total = (number - 1) * space;
             for (int i = 0; i < number; i++)
             {
-                float newRadian = unity + (total / 2) - (i * space);
+                float newRadian = startAngle + (total / 2) - (i * space);
                 ret[i] = new CharacterProjectile(projectileData, startPos, Maths.ToRadians(newRadian), this);
                 ret[i].startTime = time;
                 projectiles.Add(ret[i].projectileId, ret[i]);
@@ -594,8 +594,8 @@ namespace Worker.Rooms.Entities.Characters
             {
                 currentTrade.Accept();
                 Character other = ConnectionManager.Instance.room.characters[currentTrade.otherId];
-                List<DbItem> items = new List<DbItem>();
-                List<DbItem> previousItems = new List<DbItem>();
+                List<DbItem> givenItems = new List<DbItem>();
+                List<DbItem> receivedItems = new List<DbItem>();
                 if (other.currentTrade.ready)
                 {
                     // Each side takes the other's offers into its empty or offered backpack slots;
@@ -607,26 +607,26 @@ namespace Worker.Rooms.Entities.Characters
                         int v = i - 6;
                         if (currentTrade.offers[v])
                         {
-                            items.Add(inventory.items[i]);
+                            givenItems.Add(inventory.items[i]);
                             inventory.Delete(i);
                         }
                         if (other.currentTrade.offers[v])
                         {
-                            previousItems.Add(other.inventory.items[i]);
+                            receivedItems.Add(other.inventory.items[i]);
                             other.inventory.Delete(i);
                         }
                     }
                     for (int i = 6; i < 22; i++)
                     {
-                        if (inventory.items[i].IsEmpty() && previousItems.Count > 0)
+                        if (inventory.items[i].IsEmpty() && receivedItems.Count > 0)
                         {
-                            inventory.Set(previousItems[0], i);
-                            previousItems.RemoveAt(0);
+                            inventory.Set(receivedItems[0], i);
+                            receivedItems.RemoveAt(0);
                         }
-                        if (other.inventory.items[i].IsEmpty() && items.Count > 0)
+                        if (other.inventory.items[i].IsEmpty() && givenItems.Count > 0)
                         {
-                            other.inventory.Set(items[0], i);
-                            items.RemoveAt(0);
+                            other.inventory.Set(givenItems[0], i);
+                            givenItems.RemoveAt(0);
                         }
                     }
                     // When one side lacks the room, the trade is cancelled on both sides.
@@ -691,12 +691,12 @@ namespace Worker.Rooms.Entities.Characters
                 // Expiry runs only on ticks where server time is a multiple of 25 ms.
                 if (ConnectionManager.Instance.room.clock.Time % 25 == 0)
                 {
-                    int[] tos = tradeRequests.Keys.ToArray();
-                    for (int i = 0; i < tos.Length; i++)
+                    int[] requesterIds = tradeRequests.Keys.ToArray();
+                    for (int i = 0; i < requesterIds.Length; i++)
                     {
-                        if (tradeRequests[tos[i]] < ConnectionManager.Instance.room.clock.Time)
+                        if (tradeRequests[requesterIds[i]] < ConnectionManager.Instance.room.clock.Time)
                         {
-                            tradeRequests.Remove(tos[i]);
+                            tradeRequests.Remove(requesterIds[i]);
                         }
                     }                    
                 }

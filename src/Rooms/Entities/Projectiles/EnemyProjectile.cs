@@ -59,7 +59,7 @@ namespace Worker.Rooms.Entities.Projectiles
 
             while (shouldHandle)
             {
-                bool temp = false;
+                bool done = false;
 
                 Vector2 maxPos = GetPositionAt(ConnectionManager.Instance.room.clock.Time + currentTime);
 
@@ -88,8 +88,8 @@ namespace Worker.Rooms.Entities.Projectiles
 
                         if (!projectileData.piercing)
                         {
-                            // temp ends the loop once a player stops the projectile.
-                            temp = true;
+                            // done ends the loop once a player stops the projectile.
+                            done = true;
                             return Humper.Responses.CollisionResponse.Create(collision,
                                 Humper.Responses.CollisionResponses.Touch);
                         }
@@ -113,12 +113,12 @@ namespace Worker.Rooms.Entities.Projectiles
                 // 200 and 300.
                 if (currentTime + 100 >= projectileData.lifetime)
                 {
-                    temp = true;
+                    done = true;
                 }
 
                 currentTime += 100;
 
-                if (temp)
+                if (done)
                 {
                     shouldHandle = false;
                 }

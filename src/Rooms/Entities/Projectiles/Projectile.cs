@@ -35,9 +35,9 @@ namespace Worker.Rooms.Entities.Projectiles
         {
             float lifetime = projectileData.lifetime / 1000f;
 
-            float deltaMili = (time - startTime) / 1000f;
+            float deltaSeconds = (time - startTime) / 1000f;
 
-            float newDist = deltaMili * projectileData.speed;
+            float newDist = deltaSeconds * projectileData.speed;
 
             if (projectileData.boomerang)
             {
@@ -50,12 +50,10 @@ namespace Worker.Rooms.Entities.Projectiles
                 }
             }
 
-            // Despite the names, this is the X offset from cosine and the next is the Y offset
-            // from sine.
-            float negativeness = (float)(Math.Cos(radian) * newDist);
-            float currentPos = (float)(Math.Sin(radian) * newDist);
+            float offsetX = (float)(Math.Cos(radian) * newDist);
+            float offsetY = (float)(Math.Sin(radian) * newDist);
 
-            Vector2 newPos = new Vector2(startPos.X + negativeness, startPos.Y + currentPos);
+            Vector2 newPos = new Vector2(startPos.X + offsetX, startPos.Y + offsetY);
 
             return newPos;
         }

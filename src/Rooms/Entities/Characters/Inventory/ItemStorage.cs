@@ -107,9 +107,9 @@ namespace Worker.Rooms.Entities.Characters.Inventory {
         public readonly DbItem oldItem;
         public readonly DbItem newItem;
 
-        public OnStorageChangedEventArgs(DbItem o, DbItem n) {
-            this.oldItem = o;
-            this.newItem = n;
+        public OnStorageChangedEventArgs(DbItem newOldItem, DbItem newNewItem) {
+            this.oldItem = newOldItem;
+            this.newItem = newNewItem;
         }
     }
 

@@ -4,7 +4,7 @@ namespace Worker.Rooms.Entities.Characters.Talents
     {
         Ability,
         Augment,
-        Innage,
+        Innate,
         Modifier,
     }
 }

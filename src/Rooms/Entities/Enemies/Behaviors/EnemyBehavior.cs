@@ -79,7 +79,7 @@ namespace Worker.Rooms.Entities.Enemies.Behaviors {
         /// </summary>
         public void GetLoot(Character c) {
             bool hasLoot = false;
-            Random guid = new Random(Guid.NewGuid().GetHashCode());
+            Random rand = new Random(Guid.NewGuid().GetHashCode());
             DbItem[] items = new DbItem[8];
             ItemTier tier = ItemTier.TIER_0;
             int j = 0;
@@ -92,7 +92,7 @@ namespace Worker.Rooms.Entities.Enemies.Behaviors {
                         loot[i].guaranteedThreshold) {
                         int index = 0;
                         if (loot[i].itemIds.Length > 1)
-                            index = guid.Next(0, loot[i].itemIds.Length);
+                            index = rand.Next(0, loot[i].itemIds.Length);
 
                         items[j] = DbItem.Create(loot[i].itemIds[index]);
                         ItemTier thisTier = items[j].tier;
@@ -103,7 +103,7 @@ namespace Worker.Rooms.Entities.Enemies.Behaviors {
                         j++;
                         hasLoot = true;
                     }
-                    else if (guid.NextDouble() <= loot[i].dropChance) {
+                    else if (rand.NextDouble() <= loot[i].dropChance) {
                         items[j] = DbItem.Create(loot[i].itemIds[0]);
                         ItemTier thisTier = items[j].tier;
                         if (thisTier > tier) {
@@ -160,19 +160,19 @@ namespace Worker.Rooms.Entities.Enemies.Behaviors {
                     // Box X and Y are corners rather than centres, so this circle test is only
                     // approximate.
                     if (Vector2.Distance(enemy.Position, new Vector2(box.X, box.Y)) < distance) { //checks that it finds it in a circle not a square
-                        var closest = (Character)box.Data;
+                        var character = (Character)box.Data;
 
                         // A character in stealth is passed over.
-                        if (closest.HasStatusEffect(StatusEffectType.STEALTH)) {
+                        if (character.HasStatusEffect(StatusEffectType.STEALTH)) {
                             continue;
                         }
 
                         if (currentClosest == null) {
-                            currentClosest = closest;
+                            currentClosest = character;
                         }
-                        else if (Vector2.Distance(closest.Position, enemy.Position) <
+                        else if (Vector2.Distance(character.Position, enemy.Position) <
                                  Vector2.Distance(currentClosest.Position, enemy.Position)) {
-                            currentClosest = closest;
+                            currentClosest = character;
                         }
                     }
                 }
