@@ -84,7 +84,7 @@ namespace Worker.Tests
                 run.SendToWorker(new DisconnectPlayerPacket { username = "aYLA" });
                 bram.WaitFor<DestroyPacket>(p => p.entityId == ayla.info.entityId);
                 WorkerRun.WaitFor(() => !ayla.client.Connected);
-                Assert.Contains("Ayla has disconnected.", run.Output);
+                WorkerRun.WaitFor(() => run.Output.Contains("Ayla has disconnected."));
             }
         }
 
