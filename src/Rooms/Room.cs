@@ -84,7 +84,7 @@ namespace Worker.Rooms
             SendPacketsToCharacters();
         }
 
-        public override void RemoveCharacter(int entityId)
+        public override void RemoveCharacter(int connectionId)
         {
         }
 

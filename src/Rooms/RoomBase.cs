@@ -85,7 +85,7 @@ namespace Worker.Rooms {
             }
         }
 
-        public abstract void RemoveCharacter(int entityId);
+        public abstract void RemoveCharacter(int connectionId);
         public abstract void RemoveEnemy(int entityId);
         public abstract Character AddCharacter(CharacterConnection connection);
         public abstract int AddEnemy(ushort enemyId, Vector2 position);

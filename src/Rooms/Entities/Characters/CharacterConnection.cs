@@ -25,7 +25,7 @@ namespace Worker.Rooms.Entities.Characters
             if (dbVault == null)
             {
                 dbVault = new DbVault(dbAccount.id);
-                DatabaseContainer.Instance.CreateVault(dbAccount.id, (vVault) =>
+                DatabaseContainer.Instance.CreateVault(dbAccount.id, (vault) =>
                 {
                 });
             }
